@@ -1,0 +1,63 @@
+using System;
+using UnityEngine;
+
+public class BusStop : MonoBehaviour
+{
+    [HideInInspector]
+    public PeopleController control;
+    /// <summary>
+    /// Holds a single pending callback, so starting a new boarding or alighting before the last one
+    /// finishes replaces the earlier callback and it never runs.
+    /// </summary>
+    Action callback;
+    public Transform target;
+
+    [HideInInspector]
+    public bool vailed = true;
+
+    public bool isUpBusStop = true;
+    void Awake()
+    {
+        target = transform;
+        control = transform.GetComponentInChildren<PeopleController>();
+    }
+
+
+    public PeopleController PeopleUp(Transform target, Action callback,PeopleController p)
+    {
+        
+        this.callback = callback;
+        p.isUp = true;
+        p.Move(target, OnFinished);
+        return p;
+    }
+
+    public void PeoPleDown(Transform target, Action callback, PeopleController p)
+    {       
+        this.callback = callback;
+        p.isUp = false;
+        p.Move(target,OnFinished);
+    }
+
+
+
+    /// <summary>
+    /// Runs the stored callback at most once, then clears it; the flag from the walk is ignored.
+    /// </summary>
+    void OnFinished(int flag)
+    {
+        if (callback != null)
+        {
+            callback();
+            callback = null;
+        }
+    }
+
+
+    public void Show()
+    {
+        // People are shown only at stops where passengers board.
+        control.gameObject.SetActive(isUpBusStop);
+        gameObject.SetActive(true);
+    }
+}
