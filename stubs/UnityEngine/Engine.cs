@@ -180,7 +180,7 @@ namespace UnityEngine
             DestroyDoomed();
         }
 
-        internal static IEnumerable<GameObject> Live()
+        public static IEnumerable<GameObject> Live()
         {
             return objects.Where(g => !g.destroyed && !g.prefab).ToList();
         }
