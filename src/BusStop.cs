@@ -54,6 +54,28 @@ public class BusStop : MonoBehaviour
     }
 
 
+    /// <summary>
+    /// The Player's vehicle at this open stop: a pick-up sends its passenger to the bus door, a
+    /// drop-off sends the rider at the door to the stop; once the walk ends the stop is served and
+    /// the level opens the next one.
+    /// </summary>
+    void OnTriggerEnter(Collider other)
+    {
+        if (other.tag != "Player" || !vailed)
+            return;
+        Transform door = null;
+        foreach (Transform t in other.transform)
+        {
+            if (t.tag == "door")
+                door = t;
+        }
+        Action served = () => { vailed = false; transform.parent.GetComponent<LevelController>().OpenNext(); };
+        if (isUpBusStop)
+            PeopleUp(door, served, control);
+        else
+            PeoPleDown(target, served, door.GetComponentInChildren<PeopleController>(true));
+    }
+
     public void Show()
     {
         // People are shown only at stops where passengers board.

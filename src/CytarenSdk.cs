@@ -120,6 +120,9 @@ public class CytarenSdk : MonoBehaviour
 
 	private void InitPay () {
 		Debug.Log ("Start InitSDK!");
+		if (Application.platform == RuntimePlatform.Android) {
+			currentActivity = new AndroidJavaClass ("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject> ("currentActivity");
+		}
 	}
 
 	public void InitPaySucess () {
@@ -197,6 +200,9 @@ public class CytarenSdk : MonoBehaviour
 	//根据sdk的id支付 某些渠道会采用
 	public void PayFor (string _pId)
 	{
+		if (currentActivity != null) {
+			currentActivity.CallStatic ("pay", _pId);
+		}
 	}
 
 	public void ReleaseSdk () {
@@ -209,6 +215,7 @@ public class CytarenSdk : MonoBehaviour
 			return;
 		}
 		CreateInterstitialAd();
+		CreateBannerAd();
 	}
 
 	private static bool IsVideoReady() {
@@ -329,10 +336,10 @@ public class CytarenSdk : MonoBehaviour
 	public void LoadBannerAd() {
 		GoogleMobileAds.Api.AdRequest.Builder builder = new GoogleMobileAds.Api.AdRequest.Builder ();
 		GoogleMobileAds.Api.AdRequest adRequest = builder.Build ();
-		bannerAd.LoadAd (adRequest);		
+		bannerView.LoadAd (adRequest);		
 	}
 	public void HideBannerAd() {
-		// Needs CreateBannerAd to have run; bannerView is null before that.
+		// CreateBannerAd runs from InitAd, on Android only; bannerView is null elsewhere.
 		bannerView.Hide ();
 	}
 	public void ShowBannerAd() {
@@ -345,6 +352,7 @@ public class CytarenSdk : MonoBehaviour
 		interstitialAd.CreateInterstitialAd (adUnitId);
 		interstitialAd.OnAdClosed-=OnAdClosed;
 		interstitialAd.OnAdClosed+=OnAdClosed;
+		LoadInterstitialAd ();
 	}
 	private void LoadInterstitialAd() {
 
@@ -354,7 +362,7 @@ public class CytarenSdk : MonoBehaviour
 	}
 	private void ShowAdmobInterstitialAd() {
 
-		// CreateInterstitialAd does not load an ad, so the first call here only starts a load.
+		// CreateInterstitialAd and each close load an ad; when none is ready, this starts a load.
 		if (interstitialAd.IsLoaded ()) {
 			interstitialAd.ShowInterstitial ();
 		} else {

@@ -58,8 +58,8 @@ public class GameSelectScene : MonoBehaviour {
 
         obj = GameObject.Instantiate(VersionController.instance.RunningCars[SaveController.GetSelectedVehicle()]) as GameObject;
         // Parenting to CarStartPostion and zeroing the local pose puts the car exactly on the
-        // start marker.
-        obj.transform.parent = levels[SaveController.GetSelectedLevel()].transform.Find("CarStartPostion").transform;
+        // start marker of the level shown.
+        obj.transform.parent = levels[SaveController.IsFreeMode() ? 3 : SaveController.GetSelectedLevel()].transform.Find("CarStartPostion").transform;
         obj.transform.localPosition = Vector3.zero;
         obj.transform.localRotation = Quaternion.identity;
         edyMobileCtrl.car_control = obj.GetComponent<CarControl>();

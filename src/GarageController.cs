@@ -71,11 +71,14 @@ public class GarageController : MonoBehaviour {
         // Removing before adding keeps one subscription when the object is enabled again.
         SaveController.OnCoinChange -= OnCoinChange;
         SaveController.OnCoinChange += OnCoinChange;
+        CytarenSdk.PaySuccess -= IAPPaySuccess;
+        CytarenSdk.PaySuccess += IAPPaySuccess;
     }
 
     private void OnDisable()
     {
         SaveController.OnCoinChange -= OnCoinChange;
+        CytarenSdk.PaySuccess -= IAPPaySuccess;
     }
 
     public void OnCoinChange()

@@ -116,21 +116,25 @@ public class Gift : MonoBehaviour {
 		item2_button.text = button2;
 	}
 	public void Item1Click(){
-		// Items whose url is not "unityads" pay at once; the others only store their amount for
-		// VideoRewarded.
+		// Items whose url is not "unityads" open it and pay at once; the others keep their amount
+		// for VideoRewarded and play the video.
 		if (url1 != "unityads") {
+			Application.OpenURL (url1);
 			SaveController.SavePoints (coins1);
 			ShowAwardedDialog ();
 		} else {
 			coins = coins1;
+			CytarenSdk.ShowVideoAd (VideoRewarded);
 		}
 	}
 	public void Item2Click(){
 		if (url2 != "unityads") {
+			Application.OpenURL (url2);
 			SaveController.SavePoints (coins2);
 			ShowAwardedDialog ();
 		} else {
 			coins = coins2;
+			CytarenSdk.ShowVideoAd (VideoRewarded);
 		}
 	}
 	public void VideoRewarded(){

@@ -26,6 +26,8 @@ public class MoreGames : MonoBehaviour {
 	void Awake () {
 		Instance = this;
 		count = titles.Length;
+		// The panel lives on with the SDK that made it; the promo popup reads it in every scene.
+		DontDestroyOnLoad (gameObject);
 	}
 
 	public Texture GetNormalIconTexture (int _idx) {

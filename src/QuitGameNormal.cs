@@ -8,7 +8,13 @@ public class QuitGameNormal : MonoBehaviour {
 	public GameObject exitDialog;
 
 	void Awake () {
-		Instance = this;
+		// Kept across scene loads; a later copy destroys itself.
+		if (Instance != null) {
+			Destroy (gameObject);
+		} else {
+			Instance = this;
+			DontDestroyOnLoad (gameObject);
+		}
 	}
 
 	public void ShowUI () {

@@ -180,11 +180,11 @@ public class UISdkInterstitial : MonoBehaviour
 	/// <returns>The pinglun number.</returns>
 	private string GetPinglunNum()
 	{
-		// 3456 gives "(3,456)". The remainder is not zero-padded, so 3045 gives "(3,45)".
+		// 3456 gives "(3,456)"; the remainder is padded to three digits, so 3045 gives "(3,045)".
 		int _num1 = Random.Range(1000, 5000);
 		int _num2 = _num1 / 1000;
 		int _num3 = _num1 % 1000;
-		string retStr = "(" + _num2 + "," + _num3 + ")";
+		string retStr = "(" + _num2 + "," + _num3.ToString("D3") + ")";
 		return retStr;
 
 	}
@@ -231,6 +231,7 @@ public class UISdkInterstitial : MonoBehaviour
 
 	public void OnDownloadClick()
 	{
+		MoreGames.Instance.ClickSpecialUrl(_index);
 	}
 
 }

@@ -85,6 +85,9 @@ public class UISdkMoreGame : MonoBehaviour {
 	/// </summary>
 	private void UpdateBanner()
 	{
+		banners [_index].SetActive (false);
+		_index = (_index + 1) % banners.Length;
+		banners [_index].SetActive (true);
 	}
 
 	/// <summary>
@@ -92,6 +95,9 @@ public class UISdkMoreGame : MonoBehaviour {
 	/// </summary>
 	private void CheckDot()
 	{
+		for (int i = 0; i < dots.Length; i++) {
+			dots [i].SetActive (i == _index);
+		}
 	}
 
 

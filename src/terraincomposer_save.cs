@@ -715,14 +715,12 @@ public partial class terraincomposer_save : MonoBehaviour
 				{
 					vertices [index_all] = new Vector3 ((x * spaceX), preterrain1.terrain.terrainData.GetHeight (x, y), (y * spaceZ));
 
-					// UVs divide by resolution, not resolution - 1, so the last vertex reaches
-					// 128/129 rather than 1.
-					uvs[index_all++] = new Vector2(x*1.0f/heightmapResolution, y*1.0f/heightmapResolution);
+					// UVs divide by resolution - 1, so the last vertex reaches 1.
+					uvs[index_all++] = new Vector2(x*1.0f/(heightmapResolution-1), y*1.0f/(heightmapResolution-1));
 				}
 				}
-				// Room for 6 indices per vertex, but only (resolution - 1)² cells are written; the
-				// remaining entries stay 0 and form degenerate triangles.
-				var triangles = new int[vertices.Length*6];
+				// 6 indices for each of the (resolution - 1)² cells.
+				var triangles = new int[(heightmapResolution-1)*(heightmapResolution-1)*6];
 				var index_b = 0;
 				var index_y = 0;
 				var index_x = 0;
