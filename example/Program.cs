@@ -31,7 +31,7 @@ public static class Program
             lines.CompleteAdding();
         }) { IsBackground = true }.Start();
         float waiting = 0;
-        while (!Engine.Quit)
+        Engine.BeforeUpdate = () =>
         {
             string line;
             if (waiting > 0)
@@ -42,8 +42,9 @@ public static class Program
                     Console.WriteLine("> " + line);
                 waiting = Run(line);
             }
-            else if (lines.IsCompleted)
-                break;
+        };
+        while (!Engine.Quit && !(lines.IsCompleted && waiting <= 0))
+        {
             Engine.Step();
             Thread.Sleep((int)(Time.frameTime * 1000));
         }
@@ -73,10 +74,10 @@ public static class Program
                 case "wait":
                     return Number(w[1]);
                 case "move":
-                    GameObject.Find(w[1]).transform.position = new Vector3(Number(w[2]), Number(w[3]), Number(w[4]));
+                    Named(w[1]).transform.position = new Vector3(Number(w[2]), Number(w[3]), Number(w[4]));
                     return 0;
                 case "tilt":
-                    Transform t = GameObject.Find(w[1]).transform;
+                    Transform t = Named(w[1]).transform;
                     t.eulerAngles = new Vector3(t.eulerAngles.x, t.eulerAngles.y, Number(w[2]));
                     return 0;
                 case "show":
@@ -94,6 +95,12 @@ public static class Program
         return 0;
     }
 
+    // An object by its name, or by its tag, so the player's vehicle is "Player".
+    static GameObject Named(string name)
+    {
+        return GameObject.Find(name) ?? GameObject.FindWithTag(name);
+    }
+
     static float Number(string s)
     {
         return float.Parse(s, CultureInfo.InvariantCulture);
@@ -109,8 +116,11 @@ public static class Program
             Console.WriteLine("  " + text.name + ": " + text.text);
         foreach (Slider slider in shown.Select(g => g.GetComponent<Slider>()).Where(x => x != null))
             Console.WriteLine("  " + slider.name + ": " + slider.value.ToString("0.00", CultureInfo.InvariantCulture));
+        foreach (BusStop stop in shown.Select(g => g.GetComponent<BusStop>()).Where(x => x != null))
+            Console.WriteLine("  " + stop.name + ": " + (stop.vailed ? "open" : "served"));
         GameObject player = GameObject.FindWithTag("Player");
         if (player != null)
-            Console.WriteLine("  " + player.name + " at " + player.transform.position + ", speed " + player.GetComponent<Rigidbody>().velocity.magnitude.ToString("0.0", CultureInfo.InvariantCulture));
+            Console.WriteLine("  " + player.name + " at " + player.transform.position + ", speed " + player.GetComponent<Rigidbody>().velocity.magnitude.ToString("0.0", CultureInfo.InvariantCulture)
+                + ", riders " + player.GetComponentsInChildren<PeopleController>(true).Length);
     }
 }

@@ -39,6 +39,8 @@ namespace UnityEngine
         public static TextWriter Out;
         /// <summary>Set by Application.Quit.</summary>
         public static bool Quit;
+        /// <summary>The host's input, each frame after Start and before Update, as the UI's events come.</summary>
+        public static Action BeforeUpdate;
 
         public static void Reset()
         {
@@ -56,6 +58,7 @@ namespace UnityEngine
             loading = false;
             nextScene = null;
             Quit = false;
+            BeforeUpdate = null;
             Application.loadedLevel = -1;
             Application.loadedLevelName = null;
             Time.Reset();
@@ -123,6 +126,8 @@ namespace UnityEngine
                     b.started = true;
                     Call(b, "Start", null);
                 }
+            if (BeforeUpdate != null)
+                BeforeUpdate();
             foreach (Behaviour b in Behaviours())
                 if (b.started && b.isActiveAndEnabled && !b.destroyed)
                     Call(b, "Update", null);
