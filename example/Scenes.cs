@@ -224,7 +224,7 @@ public static class Scenes
         door.transform.localPosition = new Vector3(1.5f, 0, 1);
         Box(door, new Vector3(1, 2, 1.5f), true);
         GameObject roof = Make("Roof", bus.transform);
-        roof.transform.localPosition = new Vector3(0, 2, 0);
+        roof.transform.localPosition = new Vector3(0, 3, 0);
         Box(roof, new Vector3(2.4f, 1, 8), true);
         roof.AddComponent<CargoLostDetector>();
         GameObject cargo = Make("Cargo", roof.transform);

@@ -44,6 +44,9 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            // Every object goes as at the end of a frame, so the scripts' statics and events let go of it.
+            doomed.AddRange(objects.Where(g => g.transform.parent == null));
+            DestroyDoomed();
             objects.Clear();
             scenes.Clear();
             coroutines.Clear();

@@ -232,7 +232,7 @@ namespace UnityEngine
         }
 
         // The inverse of TRS(pos, q, s).
-        public static Matrix4x4 InverseTRS(Vector3 pos, Quaternion q, Vector3 s)
+        internal static Matrix4x4 InverseTRS(Vector3 pos, Quaternion q, Vector3 s)
         {
             Vector3 inv = new Vector3(1 / s.x, 1 / s.y, 1 / s.z);
             return TRS(Vector3.zero, Quaternion.identity, inv) * TRS(Vector3.zero, Quaternion.Inverse(q), Vector3.one) * TRS(-pos, Quaternion.identity, Vector3.one);

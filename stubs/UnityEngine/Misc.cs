@@ -35,7 +35,7 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None, W, S, D, R, Escape, Space }
+    public enum KeyCode { None, W, S, Escape }
 
     public static class Input
     {
@@ -44,7 +44,7 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return Engine.held.Contains(key); }
     }
 
-    public enum RuntimePlatform { Android, IPhonePlayer, WindowsPlayer }
+    public enum RuntimePlatform { Android }
 
     public static class Application
     {
