@@ -177,7 +177,10 @@ public class TerrainTests : EngineTest
 		s.terrains [0].active = true;
 		Assert.Equal ("Converting 1 terrains to meshes done", s.convert_terrains_to_mesh ());
 		Transform mesh = GameObject.Find ("Terrains Mesh").transform.GetChild (0);
-		Assert.Equal (("a", new Vector3 (4, 0, 4)), (mesh.name, mesh.GetComponent<MeshFilter> ().mesh.vertices [24]));
+		Mesh m = mesh.GetComponent<MeshFilter> ().mesh;
+		Assert.Equal (("a", new Vector3 (4, 0, 4)), (mesh.name, m.vertices [24]));
+		// The far corner's uv is 1, and 4 x 4 cells give 96 indices, none left over.
+		Assert.Equal ((1f, 1f, 96), (m.uv [24].x, m.uv [24].y, m.triangles.Length));
 	}
 
 	// A 3 x 3 grid, one unit a cell, heights from h[row * 3 + column].
