@@ -440,14 +440,10 @@ namespace UnityEngine
             co.until = w == null ? 0 : Time.time + w.seconds;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner) { coroutines.RemoveAll(c => c.owner == owner); }
-
         internal static void Invoke(MonoBehaviour owner, string method, float time, float rate)
         {
             invocations.Add(new Invocation { owner = owner, method = method, due = Time.time + time, rate = rate });
         }
-
-        internal static void CancelInvoke(MonoBehaviour owner) { invocations.RemoveAll(i => i.owner == owner); }
 
         internal static IEnumerable<BoxCollider> Colliders()
         {
