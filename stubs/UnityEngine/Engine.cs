@@ -24,7 +24,6 @@ namespace UnityEngine
         static List<Coroutine> coroutines = new List<Coroutine>();
         static List<Invocation> invocations = new List<Invocation>();
         static List<Object> doomed = new List<Object>();
-        static HashSet<(BoxCollider, BoxCollider)> touching = new HashSet<(BoxCollider, BoxCollider)>();
         static Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         static bool loading;
         static string nextScene;
@@ -52,7 +51,7 @@ namespace UnityEngine
             coroutines.Clear();
             invocations.Clear();
             doomed.Clear();
-            touching.Clear();
+            Physics.touching.Clear();
             held.Clear();
             pressed.Clear();
             released.Clear();
@@ -169,7 +168,7 @@ namespace UnityEngine
             nextScene = null;
             foreach (GameObject g in Live())
                 if (!g.transform.root.gameObject.keep)
-                    Doom(g);
+                    doomed.Add(g);
             DestroyDoomed();
             Application.loadedLevel = index;
             Application.loadedLevelName = scenes[index].Key;
@@ -264,8 +263,6 @@ namespace UnityEngine
             if (o)
                 doomed.Add(o);
         }
-
-        static void Doom(GameObject g) { doomed.Add(g); }
 
         static void DestroyDoomed()
         {
@@ -394,9 +391,7 @@ namespace UnityEngine
                 return;
             try
             {
-                object result = m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { arg });
-                if (result is IEnumerator && c is MonoBehaviour)
-                    StartCoroutine((MonoBehaviour)c, (IEnumerator)result);
+                m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { arg });
             }
             catch (TargetInvocationException e)
             {
@@ -449,8 +444,6 @@ namespace UnityEngine
         {
             return Live().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<BoxCollider>()).Where(c => c.enabled).ToList();
         }
-
-        internal static HashSet<(BoxCollider, BoxCollider)> Touching { get { return touching; } }
 
         internal static void Print(string line)
         {

@@ -74,7 +74,6 @@ namespace UnityEngine
         {
             get { return selfActive && !prefab && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
         }
-        public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
         public void SetActive(bool value)
         {

@@ -60,6 +60,9 @@ namespace UnityEngine
 
     public static class Physics
     {
+        // The pairs that overlapped in the last frame.
+        internal static HashSet<(BoxCollider, BoxCollider)> touching = new HashSet<(BoxCollider, BoxCollider)>();
+
         /// <summary>There is no world geometry to hit here.</summary>
         public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
         {
@@ -79,7 +82,7 @@ namespace UnityEngine
                     if (a.gameObject == b.gameObject || (ra != null && ra == rb) || !a.Overlaps(b))
                         continue;
                     now.Add((a, b));
-                    if (Engine.Touching.Contains((a, b)))
+                    if (touching.Contains((a, b)))
                         continue;
                     if (a.isTrigger || b.isTrigger)
                     {
@@ -92,14 +95,13 @@ namespace UnityEngine
                         Send(b, "OnCollisionEnter", new Collision { collider = a });
                     }
                 }
-            foreach ((BoxCollider a, BoxCollider b) in Engine.Touching.ToList())
+            foreach ((BoxCollider a, BoxCollider b) in touching)
                 if (!now.Contains((a, b)) && a && b && all.Contains(a) && all.Contains(b) && (a.isTrigger || b.isTrigger))
                 {
                     Send(a, "OnTriggerExit", b);
                     Send(b, "OnTriggerExit", a);
                 }
-            Engine.Touching.Clear();
-            Engine.Touching.UnionWith(now);
+            touching = now;
         }
 
         // The message goes to the collider's object and to the object that holds its Rigidbody.
