@@ -104,6 +104,7 @@ public class HUDController : MonoBehaviour
         miaoxianshi = "00.0";
         fen = (int)showtime / 60;
         gametime = 0f;
+        SaveController.car_hp = 100;
         if (SaveController.IsLevelMode())
         {
             hp.gameObject.SetActive(false);

@@ -4,7 +4,8 @@ using System;
 /// <summary>
 /// The player's progress, kept in PlayerPrefs: coins, levels passed, the selected level and
 /// vehicle, and the unlocked vehicles. The game mode and the free-mode hit points are plain
-/// statics, so they last across scene loads but not across a restart.
+/// statics, so they last across scene loads but not across a restart; each run fills the hit
+/// points again as it starts.
 /// </summary>
 public static class SaveController
 {

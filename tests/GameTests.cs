@@ -159,6 +159,9 @@ public class GameTests : EngineTest
             StartFree(0);
         else
             StartLevel(0);
+        // A run restarted after one that ended at 0 HP starts again at full HP.
+        SaveController.car_hp = 0;
+        Play("click Pause", "click Restart", "wait 2.2", "click Tap");
         Play("key W down", "wait " + gas, "move Player 12 0 10");
         Assert.Equal(hp, SaveController.car_hp);
         Assert.Equal(hp / 100f, Hud.hp.value, 3);
