@@ -45,6 +45,7 @@ public partial class terraincomposer_save : MonoBehaviour
 			if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator (preterrain1.neighbors [3], null))
 			{
 				preterrain_start = preterrain1.neighbors [3];
+				preterrain_start2 = preterrain_start;
 				// x_start is negative here, so resolution - 1 + x_start counts back from the far
 				// edge of the left neighbor; with resolution 513 and x_start -2 this reads column
 				// 510.
@@ -69,6 +70,7 @@ public partial class terraincomposer_save : MonoBehaviour
 			if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator (preterrain1.neighbors [1], null))
 			{
 				preterrain_end = preterrain1.neighbors [1];
+				preterrain_end2 = preterrain_end;
 				x_end = (short)(x_end - (resolution - 1));
 				x_end2 = x_end;
 				other_terrain = true;
@@ -85,12 +87,13 @@ public partial class terraincomposer_save : MonoBehaviour
 		}
 		if (y_end2 < 0)
 		{
-			// The vertical neighbor is taken from preterrain_start rather than preterrain1, so
-			// when the x edge already moved to a neighbor, the lookup goes through that tile's
-			// neighbor.
+			// The vertical neighbors are taken from preterrain_start and preterrain_end rather
+			// than preterrain1, so when the x edge already moved to a neighbor, the lookup goes
+			// through that tile's neighbor.
 			if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator (preterrain_start.neighbors [0], null))
 			{
 				preterrain_start2 = preterrain_start.neighbors [0];
+				preterrain_end2 = preterrain_end.neighbors [0];
 				// Same wrap as on the x axis: a negative row counts back from the last row of
 				// neighbor 0.
 				y_end2 = (short)(resolution - 1 + y_end2);
@@ -109,7 +112,8 @@ public partial class terraincomposer_save : MonoBehaviour
 		{
 			if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator (preterrain_end.neighbors [2], null))
 			{
-				preterrain_end2 = preterrain_end.neighbors [2];
+				preterrain_start = preterrain_start.neighbors [2];
+				preterrain_end = preterrain_end.neighbors [2];
 				y_end = (short)(y_end - (resolution - 1));
 				y_start = y_end;
 				other_terrain = true;

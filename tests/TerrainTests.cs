@@ -41,6 +41,16 @@ public class TerrainTests : EngineTest
 		t.neighbors [3] = tile ("left", 0.5f);
 		// Column 3 of the left tile (5 high) against column 1 here (1 high).
 		Assert.Equal (angle (4), s.calc_terrain_angle (t, 0, 2, 1), 3);
+		// Both left samples come from the left tile, 0 high, and both right ones from the right tile.
+		t.neighbors [3] = tile ("left", 0);
+		Assert.Equal (angle (1), s.calc_terrain_angle (t, 0, 2, 1), 3);
+		t.neighbors [1] = tile ("right", 0.5f);
+		Assert.Equal (angle (2), s.calc_terrain_angle (t, 4, 2, 1), 3);
+		// Columns 1 and 3 of the tile above are 4 and 2 high, of the tile below 3 and 9.
+		t.neighbors [2] = tile ("above", 0.5f, 0, -0.1f);
+		Assert.Equal (angle (3), s.calc_terrain_angle (t, 2, 4, 1), 3);
+		t.neighbors [0] = tile ("below", 0, 0, 0.3f);
+		Assert.Equal (angle (8), s.calc_terrain_angle (t, 2, 0, 1), 3);
 	}
 
 	[Fact]
