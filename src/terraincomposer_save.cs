@@ -405,171 +405,174 @@ public partial class terraincomposer_save : MonoBehaviour
 						filter_strength = 1;
 						layer_x = local_x_rot;
 						layer_y = local_y_rot;
-					}
-					//subfilter all layer value from sub filter and prefilter
-					for (int i = 0; i < current_layer.prefilter.filter_index.Count; i++)
-					{
-						calc_filter_value (filter [current_layer.prefilter.filter_index [i]], double_xx, x);
-					}
-					//fit on
-					if (subfilter_value * current_layer.strength * filter_strength <= 0)
-					{
-						prelayer3.x += prelayer3.prearea.step.x;
-						continue;
-					}
-					int object_index = (int)(current_layer.object_output.object_value.curve.Evaluate (filter_value) * current_layer.object_output.@object.Count);
+						//subfilter all layer value from sub filter and prefilter
+						for (int i = 0; i < current_layer.prefilter.filter_index.Count; i++)
+						{
+							calc_filter_value (filter [current_layer.prefilter.filter_index [i]], double_xx, x);
+						}
+						//fit on
+						if (subfilter_value * current_layer.strength * filter_strength <= 0)
+						{
+							continue;
+						}
+						int object_index = (int)(current_layer.object_output.object_value.curve.Evaluate (filter_value) * current_layer.object_output.@object.Count);
+						// A value of 1 at the top of the range picks the last object.
+						if (object_index >= current_layer.object_output.@object.Count)
+							object_index = current_layer.object_output.@object.Count - 1;
 
-					object_class ob = current_layer.object_output.@object [object_index];
-					if (current_layer.positionSeed)
-					{
-						if (double_xx == 0 || x == 0)
+						object_class ob = current_layer.object_output.@object [object_index];
+						if (current_layer.positionSeed)
 						{
-							// Seed taken from position and layer, so the same point on the same
-							// layer always gives the same random draws. Adding 1 stops a zero
-							// coordinate from zeroing the product.
-							UnityEngine.Random.seed = ((int)(seed - 10 + (double_xx + 1) * (x + 1) + 10000000 * (layer_index + 1)));
-						}
-						else
-						{
-							UnityEngine.Random.seed = (int)(seed - 10 + double_xx * x * (layer_index + 1));
-						}
-					}
-					random_range2 = UnityEngine.Random.Range (0.0f, 1.0f);
-					// The combined filter strength is used as a probability; a strength of 0.3
-					// keeps about 30% of the points.
-					if (random_range2 > subfilter_value * current_layer.strength * filter_strength)
-					{
-						prelayer3.x += prelayer3.prearea.step.x;
-						continue;
-					}
-					place = true;
-					Quaternion rotation = Quaternion.identity;
-					int check_radius = 0;
-					position = new Vector3 (x, 0, double_xx);
-					Vector3 position_start = ob.position_start;
-					Vector3 position_end = ob.position_end;
-					Vector3 random_position = new Vector3 ();
-					random_position.x = UnityEngine.Random.Range (position_start.x, position_end.x);
-					random_position.y = UnityEngine.Random.Range (position_start.y, position_end.y);
-					random_position.z = UnityEngine.Random.Range (position_start.z, position_end.z);
-					if (ob.random_position)
-					{
-						random_position.x += UnityEngine.Random.Range (-prelayer3.prearea.step.x, prelayer3.prearea.step.x);
-						random_position.z += UnityEngine.Random.Range (-prelayer3.prearea.step.y, prelayer3.prearea.step.y);
-					}
-					position += random_position;
-					if (ob.terrain_rotate)
-					{
-						Vector3 normal = preterrain.terrain.terrainData.GetInterpolatedNormal ((local_x_rot + random_position.x) / preterrain.size.x, (local_y_rot + random_position.z) / preterrain.size.z);
-						// Scaling x and z by 2/3 tilts objects less steeply than the terrain
-						// itself.
-						normal.x = normal.x / 3 * 2;
-						normal.z = normal.z / 3 * 2;
-						rotation = Quaternion.FromToRotation (Vector3.up, normal);
-					}
-					rotation *= Quaternion.AngleAxis (UnityEngine.Random.Range (ob.rotation_start.x, ob.rotation_end.x), Vector3.right);
-					rotation *= Quaternion.AngleAxis (UnityEngine.Random.Range (ob.rotation_start.y, ob.rotation_end.y), Vector3.up);
-					rotation *= Quaternion.AngleAxis (UnityEngine.Random.Range (ob.rotation_start.z, ob.rotation_end.z), Vector3.forward);
-					rotation *= Quaternion.Euler (ob.parent_rotation);
-					if (ob.terrain_height)
-					{
-						height_interpolated = preterrain.terrain.terrainData.GetInterpolatedHeight ((local_x_rot + random_position.x) / preterrain.size.x, (local_y_rot + random_position.z) / preterrain.size.z);
-						position.y = height_interpolated + preterrain.terrain.transform.position.y + random_position.y;
-					}
-					float length = ob.scale_end.x - ob.scale_start.x;
-					scale.x = UnityEngine.Random.Range (ob.scale_start.x, ob.scale_end.x);
-					// proz is how far scale.x sits across its range (0..1). y and z follow the
-					// same fraction, spread out by unlink_y/unlink_z and clamped to their own
-					// ranges. With scale 1..3, a pick of 2 and unlink 0, y goes to the middle of
-					// its range.
-					float length2 = scale.x - ob.scale_start.x;
-					float proz = length2 / length;
-					float length_y = ob.scale_end.y - ob.scale_start.y;
-					float scale_y_start = (length_y * proz - ob.unlink_y * length2) + ob.scale_start.y;
-					if (scale_y_start < ob.scale_start.y)
-						scale_y_start = ob.scale_start.y;
-					float scale_y_end = (length_y * proz + ob.unlink_y * length2) + ob.scale_start.y;
-					if (scale_y_end > ob.scale_end.y)
-						scale_y_end = ob.scale_end.y;
-					scale.y = UnityEngine.Random.Range (scale_y_start, scale_y_end);
-					float length_z = ob.scale_end.z - ob.scale_start.z;
-					float scale_z_start = (length_z * proz - ob.unlink_z * length2) + ob.scale_start.z;
-					if (scale_z_start < ob.scale_start.z)
-						scale_z_start = ob.scale_start.z;
-					float scale_z_end = (length_z * proz + ob.unlink_z * length2) + ob.scale_start.z;
-					if (scale_z_end > ob.scale_end.z)
-						scale_z_end = ob.scale_end.z;
-					scale.z = UnityEngine.Random.Range (scale_z_start, scale_z_end);
-					if (ob.raycast)
-					{
-						if (Physics.SphereCast (position + new Vector3 (0, ob.cast_height, 0), ob.ray_radius, ob.ray_direction, out hit, ob.ray_length))
-						{
-							// Turns the hit object's layer number into a bit so it can be tested
-							// against layerMask.
-							layerHit = (int)Mathf.Pow (2, hit.transform.gameObject.layer);
-							if ((layerHit & ob.layerMask) != 0)		
+							if (double_xx == 0 || x == 0)
 							{
-								position.y = hit.point.y;
+								// Seed taken from position and layer, so the same point on the same
+								// layer always gives the same random draws. Adding 1 stops a zero
+								// coordinate from zeroing the product.
+								UnityEngine.Random.seed = ((int)(seed - 10 + (double_xx + 1) * (x + 1) + 10000000 * (layer_index + 1)));
+							}
+							else
+							{
+								UnityEngine.Random.seed = (int)(seed - 10 + double_xx * x * (layer_index + 1));
 							}
 						}
-					}
-					// Lifts the object by half its height so a pivot at its centre rests on the
-					// ground.
-					if (ob.pivot_center)
-						position.y = position.y + scale.y / 2;
-					scale *= current_layer.object_output.scale;
-					if (place)
-					{
-						float z = preterrain.size.z;
-						z /= preterrain.heightmap_resolution;
-						ob.placed++;
-						ob.placed_prelayer++;
-						current_layer.object_output.placed++;
-
-						row_object_count++;
-						// When the object owns a nested prelayer, the current position is saved,
-						// that prelayer is pushed and set up around this object, and it runs
-						// before this row continues.
-						if (ob.prelayer_created)
+						random_range2 = UnityEngine.Random.Range (0.0f, 1.0f);
+						// The combined filter strength is used as a probability; a strength of 0.3
+						// keeps about 30% of the points.
+						if (random_range2 > subfilter_value * current_layer.strength * filter_strength)
 						{
-							if (prelayers [ob.prelayer_index].prearea.active)
+							continue;
+						}
+						place = true;
+						Quaternion rotation = Quaternion.identity;
+						int check_radius = 0;
+						position = new Vector3 (x, 0, double_xx);
+						Vector3 position_start = ob.position_start;
+						Vector3 position_end = ob.position_end;
+						Vector3 random_position = new Vector3 ();
+						random_position.x = UnityEngine.Random.Range (position_start.x, position_end.x);
+						random_position.y = UnityEngine.Random.Range (position_start.y, position_end.y);
+						random_position.z = UnityEngine.Random.Range (position_start.z, position_end.z);
+						if (ob.random_position)
+						{
+							random_position.x += UnityEngine.Random.Range (-prelayer3.prearea.step.x, prelayer3.prearea.step.x);
+							random_position.z += UnityEngine.Random.Range (-prelayer3.prearea.step.y, prelayer3.prearea.step.y);
+						}
+						position += random_position;
+						if (ob.terrain_rotate)
+						{
+							Vector3 normal = preterrain.terrain.terrainData.GetInterpolatedNormal ((local_x_rot + random_position.x) / preterrain.size.x, (local_y_rot + random_position.z) / preterrain.size.z);
+							// Scaling x and z by 2/3 tilts objects less steeply than the terrain
+							// itself.
+							normal.x = normal.x / 3 * 2;
+							normal.z = normal.z / 3 * 2;
+							rotation = Quaternion.FromToRotation (Vector3.up, normal);
+						}
+						rotation *= Quaternion.AngleAxis (UnityEngine.Random.Range (ob.rotation_start.x, ob.rotation_end.x), Vector3.right);
+						rotation *= Quaternion.AngleAxis (UnityEngine.Random.Range (ob.rotation_start.y, ob.rotation_end.y), Vector3.up);
+						rotation *= Quaternion.AngleAxis (UnityEngine.Random.Range (ob.rotation_start.z, ob.rotation_end.z), Vector3.forward);
+						rotation *= Quaternion.Euler (ob.parent_rotation);
+						if (ob.terrain_height)
+						{
+							height_interpolated = preterrain.terrain.terrainData.GetInterpolatedHeight ((local_x_rot + random_position.x) / preterrain.size.x, (local_y_rot + random_position.z) / preterrain.size.z);
+							position.y = height_interpolated + preterrain.terrain.transform.position.y + random_position.y;
+						}
+						float length = ob.scale_end.x - ob.scale_start.x;
+						scale.x = UnityEngine.Random.Range (ob.scale_start.x, ob.scale_end.x);
+						// proz is how far scale.x sits across its range (0..1). y and z follow the
+						// same fraction, spread out by unlink_y/unlink_z and clamped to their own
+						// ranges. With scale 1..3, a pick of 2 and unlink 0, y goes to the middle of
+						// its range. A fixed x scale sits at its start, so proz is 0.
+						float length2 = scale.x - ob.scale_start.x;
+						float proz = 0;
+						if (length != 0)
+							proz = length2 / length;
+						float length_y = ob.scale_end.y - ob.scale_start.y;
+						float scale_y_start = (length_y * proz - ob.unlink_y * length2) + ob.scale_start.y;
+						if (scale_y_start < ob.scale_start.y)
+							scale_y_start = ob.scale_start.y;
+						float scale_y_end = (length_y * proz + ob.unlink_y * length2) + ob.scale_start.y;
+						if (scale_y_end > ob.scale_end.y)
+							scale_y_end = ob.scale_end.y;
+						scale.y = UnityEngine.Random.Range (scale_y_start, scale_y_end);
+						float length_z = ob.scale_end.z - ob.scale_start.z;
+						float scale_z_start = (length_z * proz - ob.unlink_z * length2) + ob.scale_start.z;
+						if (scale_z_start < ob.scale_start.z)
+							scale_z_start = ob.scale_start.z;
+						float scale_z_end = (length_z * proz + ob.unlink_z * length2) + ob.scale_start.z;
+						if (scale_z_end > ob.scale_end.z)
+							scale_z_end = ob.scale_end.z;
+						scale.z = UnityEngine.Random.Range (scale_z_start, scale_z_end);
+						if (ob.raycast)
+						{
+							if (Physics.SphereCast (position + new Vector3 (0, ob.cast_height, 0), ob.ray_radius, ob.ray_direction, out hit, ob.ray_length))
 							{
-								set_object_child (ob, rotation.eulerAngles);
-								prelayer3.x += prelayer3.prearea.step.x;
-								prelayer3.y = prelayer3.counter_y;
-								// Save where to resume: the next x on this row, or the start of
-								// the next row when this row is done.
-								if (prelayer3.x <= prelayer.prearea.area.xMax)
+								// Turns the hit object's layer number into a bit so it can be tested
+								// against layerMask.
+								layerHit = (int)Mathf.Pow (2, hit.transform.gameObject.layer);
+								if ((layerHit & ob.layerMask) != 0)		
 								{
-									prelayer3.break_x_value = prelayer3.x - prelayer3.prearea.area.x;
+									position.y = hit.point.y;
 								}
-								else
-								{
-									prelayer3.y -= prelayer3.prearea.step.y;
-									prelayer3.break_x_value = 0;
-								}
-								prelayer_stack.Add (ob.prelayer_index);
-								prelayer = prelayers [ob.prelayer_index];
-								// The child area is the stored area_old, scaled by the object's
-								// x/z scale and moved to the object's position.
-								prelayer.prearea.area.x = position.x + prelayer.prearea.area_old.x * scale.x;
-								prelayer.prearea.area.y = position.z + prelayer.prearea.area_old.y * scale.z;
-								prelayer.prearea.area.width = prelayer.prearea.area_old.width * scale.x;
-								prelayer.prearea.area.height = prelayer.prearea.area_old.height * scale.z;
-								if (rotation.y != 0)
-								{
-									prelayer.prearea.rotation = rotation.eulerAngles;
-									prelayer.prearea.rotation_active = true;
-								}
-								// The child step is half the diagonal of step_old; a step of 3 by
-								// 4 gives 2.5 on both axes.
-								prelayer.prearea.step.y = Mathf.Sqrt (Mathf.Pow (prelayer.prearea.step_old.x, 2) + Mathf.Pow (prelayer.prearea.step_old.y, 2)) / 2;
-								prelayer.prearea.step.x = prelayer.prearea.step.y;
+							}
+						}
+						// Lifts the object by half its height so a pivot at its centre rests on the
+						// ground.
+						if (ob.pivot_center)
+							position.y = position.y + scale.y / 2;
+						scale *= current_layer.object_output.scale;
+						if (place)
+						{
+							float z = preterrain.size.z;
+							z /= preterrain.heightmap_resolution;
+							ob.placed++;
+							ob.placed_prelayer++;
+							current_layer.object_output.placed++;
 
-								prelayer.prearea.center = new Vector2 (position.x, position.z);
+							row_object_count++;
+							// When the object owns a nested prelayer, the current position is saved,
+							// that prelayer is pushed and set up around this object, and it runs
+							// before this row continues.
+							if (ob.prelayer_created)
+							{
+								if (prelayers [ob.prelayer_index].prearea.active)
+								{
+									set_object_child (ob, rotation.eulerAngles);
+									prelayer3.x += prelayer3.prearea.step.x;
+									prelayer3.y = prelayer3.counter_y;
+									// Save where to resume: the next x on this row, or the start of
+									// the next row when this row is done.
+									if (prelayer3.x <= prelayer.prearea.area.xMax)
+									{
+										prelayer3.break_x_value = prelayer3.x - prelayer3.prearea.area.x;
+									}
+									else
+									{
+										prelayer3.y -= prelayer3.prearea.step.y;
+										prelayer3.break_x_value = 0;
+									}
+									prelayer_stack.Add (ob.prelayer_index);
+									prelayer = prelayers [ob.prelayer_index];
+									// The child area is the stored area_old, scaled by the object's
+									// x/z scale and moved to the object's position.
+									prelayer.prearea.area.x = position.x + prelayer.prearea.area_old.x * scale.x;
+									prelayer.prearea.area.y = position.z + prelayer.prearea.area_old.y * scale.z;
+									prelayer.prearea.area.width = prelayer.prearea.area_old.width * scale.x;
+									prelayer.prearea.area.height = prelayer.prearea.area_old.height * scale.z;
+									if (rotation.y != 0)
+									{
+										prelayer.prearea.rotation = rotation.eulerAngles;
+										prelayer.prearea.rotation_active = true;
+									}
+									// The child step is half the diagonal of step_old; a step of 3 by
+									// 4 gives 2.5 on both axes.
+									prelayer.prearea.step.y = Mathf.Sqrt (Mathf.Pow (prelayer.prearea.step_old.x, 2) + Mathf.Pow (prelayer.prearea.step_old.y, 2)) / 2;
+									prelayer.prearea.step.x = prelayer.prearea.step.y;
 
-								prelayer.y = prelayer.prearea.area.yMax;
-								return 3;
+									prelayer.prearea.center = new Vector2 (position.x, position.z);
+
+									prelayer.y = prelayer.prearea.area.yMax;
+									return 3;
+								}
 							}
 						}
 					}

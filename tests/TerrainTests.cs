@@ -154,15 +154,22 @@ public class TerrainTests : EngineTest
 		layer.prefilter.filter_index.Add (0);
 		layer.object_output.object_value.curve = new AnimationCurve (new Keyframe (0, 0), new Keyframe (1, 0));
 		layer.object_output.@object.Add (new object_class { scale_start = Vector3.one, scale_end = new Vector3 (2, 2, 2) });
+		// A second layer picks at its curve's top, 1, and keeps x at a fixed scale.
+		layer_class second = new layer_class ();
+		second.prefilter.filter_index.Add (0);
+		second.object_output.object_value.curve = new AnimationCurve (new Keyframe (0, 1), new Keyframe (1, 1));
+		second.object_output.@object.Add (new object_class { scale_start = Vector3.one, scale_end = new Vector3 (1, 2, 2) });
 		prelayer_class p = s.prelayer;
 		p.layer.Add (layer);
+		p.layer.Add (second);
 		s.terrains.Add (s.preterrain = tile ("a", 0));
 		s.terrains.Add (tile ("b", 0, 4));
 		s.generate = true;
 		s.generate_speed = 1;
 		s.generate_terrain_start ();
 		Assert.Equal (new[] { 1, 1, 2 }, new[] { s.generate_object (p), s.generate_object (p), s.generate_object (p) });
-		Assert.Equal (placed, layer.object_output.@object [0].placed);
+		Assert.Equal ((placed, placed), (layer.object_output.@object [0].placed, second.object_output.@object [0].placed));
+		Assert.Equal (Vector3.one * keep, s.scale);
 		Assert.Same (s.terrains [1], s.preterrain);
 		Assert.Equal ((new Rect (4, 0, 4, 4), 4f, false), (p.prearea.area, p.y, s.generateDone));
 		while (s.generate_object (p) == 1) { }
