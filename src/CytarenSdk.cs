@@ -523,9 +523,9 @@ public class CytarenSdk : MonoBehaviour
 
 	public static void SetLastWatchTime() {
 		// Cooldown is 3600 s. A call at 14:00 makes the next video allowed after 15:00. The value
-		// is saved as a local-time string.
+		// is saved in the round-trip format, which parses back under any language.
 		nextWatchDateTime = DateTime.Now.AddSeconds (collingDownTime);
-		PlayerPrefs.SetString (watchVideoTimeTag, nextWatchDateTime.ToString ());
+		PlayerPrefs.SetString (watchVideoTimeTag, nextWatchDateTime.ToString ("o"));
 	}
 	public static bool IsCoolingDownOver() {
 		// Strictly after: at exactly nextWatchDateTime the cooldown is not over yet.
@@ -547,8 +547,7 @@ public class CytarenSdk : MonoBehaviour
 	public void InitVideoAd() {
 		Advertisement.Initialize (unityVideoId, false);		
 
-		// The default is now, so a first launch has no cooldown. The saved string uses the current
-		// culture's format, so it parses back only under a compatible culture.
+		// The default is now, so a first launch has no cooldown.
 		nextWatchDateTime = DateTime.Parse (PlayerPrefs.GetString(watchVideoTimeTag, DateTime.Now.ToString()));
 		// Runs after Unity Ads is initialized and the cooldown is restored.
 		CreateVideoAd ();

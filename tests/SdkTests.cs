@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.Advertisements;
@@ -203,9 +204,12 @@ public class SdkTests : EngineTest
     {
         StartGame();
         Assert.True(CytarenSdk.IsCoolingDownOver());
+        CultureInfo.CurrentCulture = new CultureInfo("en-US");
         CytarenSdk.SetLastWatchTime();
         Assert.False(CytarenSdk.IsCoolingDownOver());
         Assert.StartsWith("59:5", CytarenSdk.GetCoolingDownTime());
+        // The phone's language changes before the next start.
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         CytarenSdk.Instance.InitVideoAd();
         Assert.False(CytarenSdk.IsCoolingDownOver());
     }
