@@ -174,7 +174,7 @@ public class HUDController : MonoBehaviour
 			viewCtrl.SteeringWheel.localEulerAngles = new Vector3(viewCtrl.SteeringWheel.localEulerAngles.x, viewCtrl.SteeringWheel.localEulerAngles.y, -SteeringWheelInside.transform.localEulerAngles.z);
 		}
 
-		if (miao % 1 == 0)
+		if (miao % 1 == 0 && !miaoxianshi.EndsWith (".0"))
 		{
 			miaoxianshi = miaoxianshi + ".0";
 			
