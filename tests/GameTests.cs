@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The game scene's jobs (15 to 24 of JOBS.md), played through the host's scenes and commands.
+// The game scene, played through the host's scenes and commands.
 public class GameTests : EngineTest
 {
     public GameTests()
