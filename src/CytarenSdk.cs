@@ -63,7 +63,7 @@ public class CytarenSdk : MonoBehaviour
 
 	private void InitMoreGame () {
 		if (moregameObj != null) {
-			curMoreGameObj = Instantiate (moregameObj) as GameObject;
+			curMoreGameObj = Instantiate (moregameObj);
 		}
 	}
 

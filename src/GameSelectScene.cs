@@ -56,7 +56,7 @@ public class GameSelectScene : MonoBehaviour {
             RenderSettings.skybox = SkyBoxes[envoriment];
         }
 
-        obj = GameObject.Instantiate(VersionController.instance.RunningCars[SaveController.GetSelectedVehicle()]) as GameObject;
+        obj = GameObject.Instantiate(VersionController.instance.RunningCars[SaveController.GetSelectedVehicle()]);
         // Parenting to CarStartPostion and zeroing the local pose puts the car exactly on the
         // start marker of the level shown.
         obj.transform.parent = levels[SaveController.IsFreeMode() ? 3 : SaveController.GetSelectedLevel()].transform.Find("CarStartPostion").transform;

@@ -28,7 +28,7 @@ public class GarageController : MonoBehaviour {
 	void Start()
 	{
         _instance = this;
-        GameObject go=Instantiate(VersionController.instance.ShowCars)as GameObject;
+        GameObject go=Instantiate(VersionController.instance.ShowCars);
 		if(vehicles == null && go!=null)
 		{
 			vehicles = new GameObject[go.transform.childCount];

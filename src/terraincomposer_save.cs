@@ -166,7 +166,7 @@ public partial class terraincomposer_save : MonoBehaviour
 			cmin = pos4;
 		// Quantises the height span before taking the angle; a higher settings.round_angle gives a
 		// coarser step, and at round_angle 100 the span is rounded to whole units.
-		float height2 = (float)(Mathf.Round ((cmax - cmin) * (101 - settings.round_angle)) / (101 - settings.round_angle));
+		float height2 = Mathf.Round ((cmax - cmin) * (101 - settings.round_angle)) / (101 - settings.round_angle);
 		// Horizontal run over which the span is measured; with size.x 1000, resolution 513 and
 		// smooth 1 this is 1000 / 513 * 3 = 5.85. It divides by resolution, while space above
 		// divides by resolution - 1.
@@ -326,7 +326,7 @@ public partial class terraincomposer_save : MonoBehaviour
 			generate_call_time = Time.realtimeSinceStartup;
 			float y = prelayer3.y;
 			int terrain_index = 0;
-			if ((double)prelayer3.counter_y >= prelayer3.prearea.area.yMin)
+			if (prelayer3.counter_y >= prelayer3.prearea.area.yMin)
 			{
 				if (generate_world_mode ||
 				    prelayer3.index > 0)
