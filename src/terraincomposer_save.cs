@@ -42,7 +42,7 @@ public partial class terraincomposer_save : MonoBehaviour
 		terrain_class preterrain_end2 = preterrain1;
 		if (x_start < 0)
 		{
-			if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator (preterrain1.neighbors [3], null))
+			if (preterrain1.neighbors [3] != null)
 			{
 				preterrain_start = preterrain1.neighbors [3];
 				preterrain_start2 = preterrain_start;
@@ -67,7 +67,7 @@ public partial class terraincomposer_save : MonoBehaviour
 		}
 		else if (x_end > resolution - 1)
 		{
-			if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator (preterrain1.neighbors [1], null))
+			if (preterrain1.neighbors [1] != null)
 			{
 				preterrain_end = preterrain1.neighbors [1];
 				preterrain_end2 = preterrain_end;
@@ -90,7 +90,7 @@ public partial class terraincomposer_save : MonoBehaviour
 			// The vertical neighbors are taken from preterrain_start and preterrain_end rather
 			// than preterrain1, so when the x edge already moved to a neighbor, the lookup goes
 			// through that tile's neighbor.
-			if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator (preterrain_start.neighbors [0], null))
+			if (preterrain_start.neighbors [0] != null)
 			{
 				preterrain_start2 = preterrain_start.neighbors [0];
 				preterrain_end2 = preterrain_end.neighbors [0];
@@ -110,7 +110,7 @@ public partial class terraincomposer_save : MonoBehaviour
 		}
 		else if (y_end > resolution - 1)
 		{
-			if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator (preterrain_end.neighbors [2], null))
+			if (preterrain_end.neighbors [2] != null)
 			{
 				preterrain_start = preterrain_start.neighbors [2];
 				preterrain_end = preterrain_end.neighbors [2];
