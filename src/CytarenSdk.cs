@@ -428,7 +428,6 @@ public class CytarenSdk : MonoBehaviour
 	}
 
 	public string GetProductIdentifier (string id) {
-		string pId = string.Empty;
 		return id;
 	}
 	#region Unity Ad Api

@@ -36,7 +36,6 @@ public class UISdkMoreGame : MonoBehaviour {
 	/// </summary>
 	void InitUI()
 	{
-		int _count = MoreGames.count;
 		InitPage ();
 	}
 

@@ -351,31 +351,26 @@ public partial class terraincomposer_save : MonoBehaviour
 				while (prelayer3.x <= prelayer3.prearea.area.xMax)
 				{
 					float x = prelayer3.x;
-					float double_x = 0;
-					float double_y = 0;
-					float double_z = 0;
-					float double_xx = prelayer3.counter_y;
+					float point_y = prelayer3.counter_y;
 					if (generate_world_mode || prelayer3.index > 0)
 					{
-						// Named the other way round: false means a terrain under the point was
-						// found.
-						bool found_terrain = true;
+						bool no_terrain = true;
 						for (terrain_index = 0; terrain_index < terrains.Count; terrain_index++)
 						{
-							if (terrains [terrain_index].rect.Contains (new Vector2 (x, double_xx)))
+							if (terrains [terrain_index].rect.Contains (new Vector2 (x, point_y)))
 							{
-								found_terrain = false;
+								no_terrain = false;
 								preterrain = terrains [terrain_index];
 								break;
 							}
 						}
-						if (!found_terrain)
+						if (!no_terrain)
 						{
 							if (prelayer3.prearea.rotation_active)
 							{
-								Vector2 double_v = calc_rotation_pixel (x, double_xx, prelayer3.prearea.center.x, prelayer3.prearea.center.y, prelayer3.prearea.rotation.y);
-								x = double_v.x;
-								double_xx = double_v.y;
+								Vector2 rotated = calc_rotation_pixel (x, point_y, prelayer3.prearea.center.x, prelayer3.prearea.center.y, prelayer3.prearea.rotation.y);
+								x = rotated.x;
+								point_y = rotated.y;
 							}
 						}
 						else
@@ -386,9 +381,9 @@ public partial class terraincomposer_save : MonoBehaviour
 
 					}
 					local_x = x - preterrain.rect.x;
-					local_y = double_xx - preterrain.rect.y;
+					local_y = point_y - preterrain.rect.y;
 					local_x_rot = x - preterrain.rect.x;
-					local_y_rot = double_xx - preterrain.rect.y;
+					local_y_rot = point_y - preterrain.rect.y;
 					if (settings.showTerrains)
 					{
 						//calculate height and degree overlay
@@ -408,7 +403,7 @@ public partial class terraincomposer_save : MonoBehaviour
 						//subfilter all layer value from sub filter and prefilter
 						for (int i = 0; i < current_layer.prefilter.filter_index.Count; i++)
 						{
-							calc_filter_value (filter [current_layer.prefilter.filter_index [i]], double_xx, x);
+							calc_filter_value (filter [current_layer.prefilter.filter_index [i]], point_y, x);
 						}
 						//fit on
 						if (subfilter_value * current_layer.strength * filter_strength <= 0)
@@ -423,16 +418,16 @@ public partial class terraincomposer_save : MonoBehaviour
 						object_class ob = current_layer.object_output.@object [object_index];
 						if (current_layer.positionSeed)
 						{
-							if (double_xx == 0 || x == 0)
+							if (point_y == 0 || x == 0)
 							{
 								// Seed taken from position and layer, so the same point on the same
 								// layer always gives the same random draws. Adding 1 stops a zero
 								// coordinate from zeroing the product.
-								UnityEngine.Random.seed = ((int)(seed - 10 + (double_xx + 1) * (x + 1) + 10000000 * (layer_index + 1)));
+								UnityEngine.Random.seed = ((int)(seed - 10 + (point_y + 1) * (x + 1) + 10000000 * (layer_index + 1)));
 							}
 							else
 							{
-								UnityEngine.Random.seed = (int)(seed - 10 + double_xx * x * (layer_index + 1));
+								UnityEngine.Random.seed = (int)(seed - 10 + point_y * x * (layer_index + 1));
 							}
 						}
 						random_range2 = UnityEngine.Random.Range (0.0f, 1.0f);
@@ -444,8 +439,7 @@ public partial class terraincomposer_save : MonoBehaviour
 						}
 						place = true;
 						Quaternion rotation = Quaternion.identity;
-						int check_radius = 0;
-						position = new Vector3 (x, 0, double_xx);
+						position = new Vector3 (x, 0, point_y);
 						Vector3 position_start = ob.position_start;
 						Vector3 position_end = ob.position_end;
 						Vector3 random_position = new Vector3 ();
@@ -522,8 +516,6 @@ public partial class terraincomposer_save : MonoBehaviour
 						scale *= current_layer.object_output.scale;
 						if (place)
 						{
-							float z = preterrain.size.z;
-							z /= preterrain.heightmap_resolution;
 							ob.placed++;
 							ob.placed_prelayer++;
 							current_layer.object_output.placed++;
@@ -632,14 +624,11 @@ public partial class terraincomposer_save : MonoBehaviour
 		List<vertex_class> vertex2 = new List<vertex_class> ();
 		int i_end = 0;
 		int pos = 0;
-		int pos2 = 0;
 		List<Mesh> mesh_all = new List<Mesh> ();
-		int mesh_count = 0;
 		int v = 0;
 		terrain_class preterrain = terrains [0];
 		int index;
 		Vector3 space = new Vector3 ();
-		float time_start = Time.realtimeSinceStartup;
 		v = 0;
 		for (pos = 0; pos < terrains.Count; pos++)
 		{
@@ -701,7 +690,6 @@ public partial class terraincomposer_save : MonoBehaviour
 	/// </summary>
 	public Mesh convert_terrain_to_mesh (terrain_class preterrain1, GameObject parent)
 	{
-		float time_start = Time.realtimeSinceStartup;
 		if(preterrain1.terrain && preterrain1.terrain.terrainData)
 		{
 
@@ -714,7 +702,6 @@ public partial class terraincomposer_save : MonoBehaviour
 				Vector2[] uvs = new Vector2[vertices.Length];
 				var spaceX = preterrain1.terrain.terrainData.size.x / (heightmapResolution - 1);
 				var spaceZ = preterrain1.terrain.terrainData.size.z / (heightmapResolution - 1);
-				var sizeY = preterrain1.terrain.terrainData.size.y;
 
 				for (var y = 0; y < heightmapResolution; y++)
 				{
@@ -730,7 +717,6 @@ public partial class terraincomposer_save : MonoBehaviour
 				var triangles = new int[(heightmapResolution-1)*(heightmapResolution-1)*6];
 				var index_b = 0;
 				var index_y = 0;
-				var index_x = 0;
 
 				for (var y = 0; y < heightmapResolution-1; y++)
 				{
@@ -761,8 +747,6 @@ public partial class terraincomposer_save : MonoBehaviour
 				objmesh.triangles = triangles;
 				objmesh.uv = uvs;
 
-				float time_diff = Time.realtimeSinceStartup - time_start;
-				float time = Time.realtimeSinceStartup-time_start;
 				return objmesh;
 		}
 		return null;
@@ -775,7 +759,6 @@ public partial class terraincomposer_save : MonoBehaviour
 	{
 		normal_class normal1 = new normal_class ();
 		Vector3 vertex_point = new Vector3 (), triangle1 = new Vector3 (), triangle2 = new Vector3 (), triangle3 = new Vector3 (), triangle4 = new Vector3 (), triangle5 = new Vector3 (), triangle6 = new Vector3 (), triangle7 = new Vector3 (), triangle8 = new Vector3 ();
-		Vector4 tangent = new Vector4 ();
 		float alt_point_x;
 		float alt_point_y;
 			
@@ -825,7 +808,6 @@ public partial class terraincomposer_save : MonoBehaviour
 		bool right = true;
 		bool down = true;
 		Vector3 tangent = Vector3.zero;
-		Vector4 val = new Vector4 ();
 		float alt_point_x = 0;
 		float alt_point_y = 0;
 		float count = 0;
